@@ -1,0 +1,6 @@
+public class Rule
+{
+	public Rule()
+	{
+	}
+}

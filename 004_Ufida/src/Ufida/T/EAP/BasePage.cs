@@ -1,0 +1,8 @@
+using System.Web;
+
+namespace Ufida.T.EAP
+{
+    public class BasePage : Ufida.T.EAP.UIP.Base.BasePage
+    {
+    }
+}
