@@ -1,0 +1,35 @@
+using System.Collections.Concurrent;
+using System.Globalization;
+using System.Resources;
+using System.Web.UI;
+using Ufida.T.EAP.Aop.Client;
+
+namespace Ufida.T.EAP.Aop
+{
+    /// <summary>
+    /// Global resources (App_GlobalResources/&lt;classKey&gt;.resx, embedded in this assembly as
+    /// Resources.&lt;classKey&gt;) in the current UI culture.
+    /// </summary>
+    public static class ResourceHelper
+    {
+        private static ConcurrentDictionary<string, ResourceManager> managers = new ConcurrentDictionary<string, ResourceManager>();
+
+        public static string GetResourceValue(string classKey, string key)
+        {
+            ResourceManager manager = managers.GetOrAdd(classKey, name => new ResourceManager("Resources." + name, typeof(ResourceHelper).Assembly));
+            return manager.GetString(key);
+        }
+
+        /// <summary>
+        /// Adds the script ~/js/ResourceJs/&lt;name&gt;.&lt;culture&gt;.js of each name to the page.
+        /// </summary>
+        public static void RegisterJSResource(Page page, string[] names)
+        {
+            foreach (string name in names)
+            {
+                string url = page.ResolveUrl("~/js/ResourceJs/" + name + "." + CultureInfo.CurrentCulture.Name + ".js?t=" + ClientConstants.GetTS());
+                page.ClientScript.RegisterClientScriptInclude(typeof(ResourceHelper), "TjsResource_" + name, url);
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Ufida.T.EAP.GZQ.Interface
+{
+    public interface ICSPService
+    {
+        bool CheckAccountHasOrg(string dsName);
+    }
+}

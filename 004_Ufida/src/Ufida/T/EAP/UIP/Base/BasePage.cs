@@ -1,0 +1,23 @@
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+
+namespace Ufida.T.EAP.UIP.Base
+{
+    public class BasePage : Page
+    {
+        /// <summary>
+        /// Links the controls' style sheet of the current theme into the page's head.
+        /// </summary>
+        public void RegCtlCss(Page page)
+        {
+            if (page.Header != null)
+            {
+                HtmlLink link = new HtmlLink();
+                link.Href = "~/App_Themes/" + (string.IsNullOrEmpty(page.Theme) ? "Ufida" : page.Theme) + "/Controls.css";
+                link.Attributes["rel"] = "stylesheet";
+                link.Attributes["type"] = "text/css";
+                page.Header.Controls.Add(link);
+            }
+        }
+    }
+}
