@@ -157,10 +157,17 @@ namespace AppServer
             File.Delete(DataStore.DatabaseFile(dsName));
         }
 
+        /// <summary>
+        /// An empty AccountStruct for a DS name no account has.
+        /// </summary>
         public AccountStruct GetAccountByDSName(string dsName)
         {
             DataRow row = FindAccount(DataStore.Read(DataStore.SYSTEM), r => Convert.ToString(r["DSName"]) == dsName);
             AccountStruct account = new AccountStruct();
+            if (row == null)
+            {
+                return account;
+            }
             account.AccountID = new Guid(Convert.ToString(row["AccountId"]));
             account.AccountNum = Convert.ToString(row["Num"]);
             account.AccountName = Convert.ToString(row["Name"]);

@@ -30,7 +30,7 @@ namespace AppServer
         }
 
         /// <summary>
-        /// Writes backDownloadName.zip; answers its full path.
+        /// Writes backDownloadName.zip (over an older one of that name); answers its full path.
         /// </summary>
         public List<string> BackupDatabaseWithImpersonation(string dsName, string backDownloadName, string backFileName)
         {
@@ -44,6 +44,7 @@ namespace AppServer
             info.VersionNum = Convert.ToString(account["VersionNum"]);
             info.AccountType = Convert.ToString(account["AccountType"]);
             string zipFile = backDownloadName + ".zip";
+            File.Delete(zipFile);
             using (ZipArchive zip = ZipFile.Open(zipFile, ZipArchiveMode.Create))
             {
                 zip.CreateEntryFromFile(DataStore.DatabaseFile(dsName), dsName + ".xml");

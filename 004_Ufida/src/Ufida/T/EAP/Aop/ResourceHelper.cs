@@ -7,7 +7,7 @@ using Ufida.T.EAP.Aop.Client;
 namespace Ufida.T.EAP.Aop
 {
     /// <summary>
-    /// Global resources (App_GlobalResources/&lt;classKey&gt;.resx, embedded in this assembly as
+    /// Global resources (web/Resources/&lt;classKey&gt;.resx, embedded in this assembly as
     /// Resources.&lt;classKey&gt;) in the current UI culture.
     /// </summary>
     public static class ResourceHelper
@@ -16,8 +16,12 @@ namespace Ufida.T.EAP.Aop
 
         public static string GetResourceValue(string classKey, string key)
         {
-            ResourceManager manager = managers.GetOrAdd(classKey, name => new ResourceManager("Resources." + name, typeof(ResourceHelper).Assembly));
-            return manager.GetString(key);
+            return GetManager(classKey).GetString(key);
+        }
+
+        internal static ResourceManager GetManager(string classKey)
+        {
+            return managers.GetOrAdd(classKey, name => new ResourceManager("Resources." + name, typeof(ResourceHelper).Assembly));
         }
 
         /// <summary>

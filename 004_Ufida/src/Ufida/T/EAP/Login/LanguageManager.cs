@@ -17,6 +17,7 @@ namespace Ufida.T.EAP.Login
             SortedList res = new SortedList();
 
             ILanguageService serv = Aop.ServiceFactory.getService() as ILanguageService;
+            FillLanguages(ref res, serv.GetLanguages());
 
             return res;
         }

@@ -77,12 +77,6 @@ namespace Ufida.T.EAP.WebControls.Grid
             return columns.Find(c => c.Name == name);
         }
 
-        protected override void AddAttributesToRender(HtmlTextWriter writer)
-        {
-            writer.AddAttribute(HtmlTextWriterAttribute.Id, ClientID);
-            base.AddAttributesToRender(writer);
-        }
-
         protected override void RenderContents(HtmlTextWriter writer)
         {
             string[] names = (string[])ViewState["ColumnNames"] ?? new string[0];
