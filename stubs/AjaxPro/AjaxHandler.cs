@@ -21,8 +21,7 @@ namespace AjaxPro
 
         public void ProcessRequest(HttpContext context)
         {
-            string path = context.Request.AppRelativeCurrentExecutionFilePath;
-            string typeName = path.Substring(path.IndexOf("/ajaxpro/", StringComparison.OrdinalIgnoreCase) + 9);
+            string typeName = VirtualPathUtility.GetFileName(context.Request.FilePath);
             Type type = Type.GetType(typeName.Substring(0, typeName.Length - ".ashx".Length), true);
             MethodInfo[] methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
                 .Where(m => m.IsDefined(typeof(AjaxMethodAttribute), true)).ToArray();

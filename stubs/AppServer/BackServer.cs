@@ -107,22 +107,14 @@ namespace AppServer
         }
 
         /// <summary>
-        /// Puts the backup's data file back as the database dsName. sourcePath is the backup
-        /// file with or without .zip, or the folder it was unpacked into.
+        /// Puts the backup's data file back as the database dsName. The backup is sourcePath,
+        /// with or without .zip, or backupName.
         /// </summary>
         public void RestoreDatabaseForWebCreate(string dsName, string accountPath, string sourcePath, string backupName)
         {
-            string zipFile = new[] { sourcePath + ".zip", sourcePath, backupName }.FirstOrDefault(File.Exists);
-            if (zipFile != null)
+            using (FileStream stream = File.OpenRead(new[] { sourcePath + ".zip", sourcePath, backupName }.First(File.Exists)))
             {
-                using (FileStream stream = File.OpenRead(zipFile))
-                {
-                    RestoreFrom(dsName, stream);
-                }
-            }
-            else
-            {
-                File.Copy(Directory.GetFiles(sourcePath, "*.xml").First(f => Path.GetFileName(f) != INFO_ENTRY), DataStore.DatabaseFile(dsName), true);
+                RestoreFrom(dsName, stream);
             }
         }
 
@@ -180,24 +172,20 @@ namespace AppServer
         }
 
         /// <summary>
-        /// Unpacks the backup into folder and answers its info; null when the zip holds none.
+        /// The info of a backup zip; null when the zip holds none.
         /// </summary>
         public BackupFileAdditionalInfo GetBackupFileAdditionalInfo(string zipFile, string folder)
         {
             using (ZipArchive zip = ZipFile.OpenRead(zipFile))
             {
-                if (zip.GetEntry(INFO_ENTRY) == null)
+                ZipArchiveEntry entry = zip.GetEntry(INFO_ENTRY);
+                if (entry == null)
                 {
                     return null;
                 }
-                Directory.CreateDirectory(folder);
-                foreach (ZipArchiveEntry entry in zip.Entries)
+                using (Stream stream = entry.Open())
                 {
-                    entry.ExtractToFile(Path.Combine(folder, entry.Name), true);
-                }
-                using (Stream entry = zip.GetEntry(INFO_ENTRY).Open())
-                {
-                    return (BackupFileAdditionalInfo)infoSerializer.Deserialize(entry);
+                    return (BackupFileAdditionalInfo)infoSerializer.Deserialize(stream);
                 }
             }
         }

@@ -25,9 +25,11 @@ namespace Aspose.Cells
                     }
                     while (reader.Read())
                     {
-                        object[] values = new object[reader.FieldCount];
-                        reader.GetValues(values);
-                        table.Rows.Add(values);
+                        DataRow row = table.Rows.Add();
+                        for (int i = 0; i < reader.FieldCount; i++)
+                        {
+                            row[i] = reader.GetValue(i) ?? System.DBNull.Value;
+                        }
                     }
                     worksheets.Add(new Worksheet(table));
                 }

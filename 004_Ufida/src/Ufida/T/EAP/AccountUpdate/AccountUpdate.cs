@@ -23,7 +23,7 @@ namespace Ufida.T.EAP.AccountUpdate
     public interface IUpdate
     {
         /// <summary>
-        /// The info of a backup zip, unpacked into folder; null when the zip holds none.
+        /// The info of a backup zip (folder: where the caller unpacks it); null when the zip holds none.
         /// </summary>
         BackupFileAdditionalInfo GetLocalBackupFileAdditionalInfo(string zipFile, string folder);
         BackupFileAdditionalInfo GetBackupFileAdditionalInfo(string zipFile, string folder);

@@ -1,0 +1,131 @@
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>
+/// The pages, opened in the started site as a browser opens them.
+/// </summary>
+[Collection("StartedSite")]
+public class PageTests
+{
+    [Fact]
+    public void SignInListsAccountsAndLanguagesRefusesWrongPasswordAndReturns()
+    {
+        Browser browser = new Browser();
+        string page = browser.Get("Login.aspx?ReturnUrl=%2fUA%2fMultiBatch.aspx");
+        Assert.Contains("[001] 演示账套", page);
+        Assert.Contains("简体中文", page);
+        string refused = browser.Post(browser.LastUrl, page, new Dictionary<string, string> { { "ddlAccount", "001" }, { "txtUserName", "manager" }, { "txtPassword", "bad" }, { "btnLogin", "登录" } });
+        Assert.Contains("用户名或密码错误", refused);
+        browser.Post(browser.LastUrl, refused, new Dictionary<string, string> { { "ddlAccount", "001" }, { "txtUserName", "manager" }, { "txtPassword", "123" }, { "btnLogin", "登录" } });
+        Assert.EndsWith("/UA/MultiBatch.aspx", browser.LastUrl);
+    }
+
+    [Fact]
+    public void PageWithoutSignedInUserSendsBrowserToSignIn()
+    {
+        Browser browser = new Browser();
+        browser.Get("SM/BackUpRestore/AccBackTip.aspx");
+        Assert.Contains("Login.aspx?ReturnUrl=%2fSM%2fBackUpRestore%2fAccBackTip.aspx", browser.LastUrl);
+    }
+
+    [Fact]
+    public void BackupDialogShowsFolderResourceScriptsAndUnloadScript()
+    {
+        string page = Browser.SignIn("manager").Get("SM/BackUpRestore/AccBackTip.aspx");
+        Assert.Contains("<span id=\"Label2\">数据库备份到：</span>", page);
+        Assert.Matches("name=\"TextBox1\"[^>]*|value=\"[^\"]*App_Data/AppServer/Data\"", page);
+        Assert.Contains("/js/ResourceJs/Common.zh-CN.js", page);
+        Assert.Contains("/js/ResourceJs/Account.zh-CN.js", page);
+        Assert.Contains("DialogPageBase.ClearMutexAsClose('SYS0103'", page);
+        Assert.Contains("您没有权限访问此接口", Browser.SignIn("demo").Get("SM/BackUpRestore/AccBackTip.aspx"));
+    }
+
+    /// <summary>
+    /// A backup made in the dialog, restored from its record, from an upload and from the
+    /// server's file; a new account stops at the licence.
+    /// </summary>
+    [Fact]
+    public void RestoreDialogRestoresFromRecordUploadAndServerFileButNotAsNewAccount()
+    {
+        Browser browser = Browser.SignIn("admin", "admin");
+        string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + "/";
+        Directory.CreateDirectory(folder);
+        string backup = Ajax(browser, "AccBackTip", "BackAccount", "{\"backPath\":\"" + folder + "\"}");
+        string zip = Regex.Match(backup, "\"([^\"]+\\.zip)\"").Groups[1].Value;
+        string page = browser.Get("SM/BackUpRestore/RestoreChoose.aspx");
+        Assert.Contains("[002] 测试账套", page);
+        string row = Regex.Match(page, "value=\"(\\d+)\" /></td><td>\\d+</td><td>演示账套</td><td>" + Path.GetFileNameWithoutExtension(zip)).Groups[1].Value;
+        Assert.NotEqual(string.Empty, row);
+
+        string restored = browser.Post("SM/BackUpRestore/RestoreChoose.aspx", page, new Dictionary<string, string> { { "RestorePlanGrid", row }, { "restoreTo", "rdoCoverAccount" }, { "ddlAccount", "001" }, { "hiddenType", "BackupRecordType" } });
+        Assert.Contains("TalertOnServer('账套恢复成功！'", Regex.Match(restored, "Label4\">.*").Value);
+        string asNew = browser.Post("SM/BackUpRestore/RestoreChoose.aspx", page, new Dictionary<string, string> { { "RestorePlanGrid", row }, { "restoreTo", "RButtNew" }, { "TxtBoxCode", "009" }, { "TxtBoxName", "新账套" }, { "hiddenType", "BackupRecordType" } });
+        Assert.Contains("TalertOnServer('账套数已超出授权数，不能新建账套！'", asNew);
+        string uploaded = browser.Post("SM/BackUpRestore/RestoreChoose.aspx", page, new Dictionary<string, string> { { "restoreTo", "rdoCoverAccount" }, { "ddlAccount", "002" }, { "hiddenType", "LoaclFileType" } },
+            new Dictionary<string, byte[]> { { "localFileUpload|backup.zip", File.ReadAllBytes(zip) } });
+        Assert.Contains("TalertOnServer('账套恢复成功！'", uploaded);
+        string fromServer = browser.Post("SM/BackUpRestore/RestoreChoose.aspx", page, new Dictionary<string, string> { { "restoreTo", "rdoCoverAccount" }, { "ddlAccount", "001" }, { "hiddenType", "DBServerType" }, { "uploadFilePathHidden", zip } });
+        Assert.Contains("TalertOnServer('账套恢复成功！'", fromServer);
+    }
+
+    [Fact]
+    public void MessageSettingShowsSavedSettingsAndNeedsEditRight()
+    {
+        Browser browser = Browser.SignIn("manager");
+        Ajax(browser, "MessageCenter_MessageSetting", "SaveHostAddr", "{\"isFixIP\":false,\"isDynDomainName\":true,\"domainName\":\"tplus.example\"}");
+        string page = browser.Get("SM/MessageCenter/MessageSetting.aspx");
+        Assert.Matches("value=\"tplus.example\" name=\"txtDomainName\"", page);
+        Assert.Contains("畅捷演示", page);
+        Assert.DoesNotMatch("name=\"btnSave\"[^>]*disabled", page);
+        Assert.Matches("name=\"btnSave\"[^>]*disabled", Browser.SignIn("demo").Get("SM/MessageCenter/MessageSetting.aspx"));
+    }
+
+    [Fact]
+    public void BarcodeImportUploadReturnsCodesOfTextAndExcelFiles()
+    {
+        Browser browser = Browser.SignIn("manager");
+        string page = browser.Get("ST/Common/InvBarCodeImport.aspx");
+        string text = browser.Post("ST/Common/InvBarCodeImport.aspx", page, new Dictionary<string, string> { { "txtDelimiter", "|" } },
+            new Dictionary<string, byte[]> { { "file|codes.txt", Encoding.GetEncoding("gb2312").GetBytes("0101|条码1\r\n0102|B2|3\r\n") } });
+        Assert.Contains("toJSON([\"01012条码1\",\"0102##32B2\"])", text);
+        string excel = browser.Post("ST/Common/InvBarCodeImport.aspx", page, new Dictionary<string, string>(),
+            new Dictionary<string, byte[]> { { "file|codes.xlsx", Workbook("<row><c t=\"inlineStr\"><is><t>0101</t></is></c><c t=\"inlineStr\"><is><t>B1</t></is></c></row>") } });
+        Assert.Contains("toJSON([\"01012B1\"])", excel);
+    }
+
+    private static string Ajax(Browser browser, string type, string method, string json)
+    {
+        return browser.Ajax(type + ",Web", method, json);
+    }
+
+    /// <summary>
+    /// The smallest .xlsx: one sheet of the given rows.
+    /// </summary>
+    private static byte[] Workbook(string rows)
+    {
+        Dictionary<string, string> parts = new Dictionary<string, string>
+        {
+            { "[Content_Types].xml", "<Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\"><Default Extension=\"rels\" ContentType=\"application/vnd.openxmlformats-package.relationships+xml\"/><Default Extension=\"xml\" ContentType=\"application/xml\"/><Override PartName=\"/xl/workbook.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.sheet.main+xml\"/><Override PartName=\"/xl/worksheets/sheet1.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml\"/></Types>" },
+            { "_rels/.rels", "<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument\" Target=\"xl/workbook.xml\"/></Relationships>" },
+            { "xl/workbook.xml", "<workbook xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\" xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\"><sheets><sheet name=\"Sheet1\" sheetId=\"1\" r:id=\"rId1\"/></sheets></workbook>" },
+            { "xl/_rels/workbook.xml.rels", "<Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/worksheet\" Target=\"worksheets/sheet1.xml\"/></Relationships>" },
+            { "xl/worksheets/sheet1.xml", "<worksheet xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"><sheetData>" + rows + "</sheetData></worksheet>" }
+        };
+        MemoryStream stream = new MemoryStream();
+        using (ZipArchive zip = new ZipArchive(stream, ZipArchiveMode.Create, true))
+        {
+            foreach (KeyValuePair<string, string> part in parts)
+            {
+                using (StreamWriter writer = new StreamWriter(zip.CreateEntry(part.Key).Open()))
+                {
+                    writer.Write(part.Value);
+                }
+            }
+        }
+        return stream.ToArray();
+    }
+}
