@@ -98,10 +98,17 @@ public class Site
     public class PageRequest : SimpleWorkerRequest
     {
         private string page;
+        private string query;
 
         public PageRequest(string page, string query, TextWriter output) : base("/", WebFolder, page, query, output)
         {
             this.page = "/" + page;
+            this.query = query;
+        }
+
+        public override string GetRawUrl()
+        {
+            return string.IsNullOrEmpty(query) ? page : page + "?" + query;
         }
 
         public override string GetFilePath()

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace Ufida.T.EAP.ErrorInfo
 {
@@ -17,28 +18,44 @@ namespace Ufida.T.EAP.ErrorInfo
     }
 
     /// <summary>
-    /// A platform error; ErrorCode is the key of its text in the Account resources.
+    /// A platform error; ErrorCode (its message) is the key of its text in the Account resources.
+    /// Serializable, as it comes back through the service proxy.
     /// </summary>
+    [Serializable]
     public class PlatformException : Exception
     {
         public PlatformException(string errorCode) : base(errorCode)
         {
-            ErrorCode = errorCode;
         }
 
-        public string ErrorCode { get; private set; }
+        protected PlatformException(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+        }
+
+        public string ErrorCode
+        {
+            get { return Message; }
+        }
     }
 
     /// <summary>
-    /// A business rule refused the call; ErrorCode is the key of its text in the module's resources.
+    /// A business rule refused the call; ErrorCode (its message) is the key of its text in the
+    /// module's resources. Serializable, as it comes back through the service proxy.
     /// </summary>
+    [Serializable]
     public class BusinessException : Exception
     {
         public BusinessException(string errorCode) : base(errorCode)
         {
-            ErrorCode = errorCode;
         }
 
-        public string ErrorCode { get; private set; }
+        protected BusinessException(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+        }
+
+        public string ErrorCode
+        {
+            get { return Message; }
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 
 namespace Ufida.T.EAP.Mutex.Interface
 {
@@ -19,13 +20,23 @@ namespace Ufida.T.EAP.Mutex.Interface
         void CheckUserFunction(string accNum);
     }
 
+    /// <summary>
+    /// Serializable, as it comes back through the service proxy.
+    /// </summary>
+    [Serializable]
     public class MutexException : Exception
     {
         public MutexException(string mutexMessage) : base(mutexMessage)
         {
-            MutexMessage = mutexMessage;
         }
 
-        public string MutexMessage { get; private set; }
+        protected MutexException(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+        }
+
+        public string MutexMessage
+        {
+            get { return Message; }
+        }
     }
 }
