@@ -45,7 +45,7 @@ public class MessageCenterTests
     }
 
     [Fact]
-    public void EmailSendCheckSendsThroughTheServerGiven()
+    public async Task EmailSendCheckSendsThroughTheServerGiven()
     {
         TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
@@ -53,7 +53,7 @@ public class MessageCenterTests
         Site site = Site.SignIn("manager");
         string port = ((IPEndPoint)listener.LocalEndpoint).Port.ToString();
         Assert.Equal("邮件服务器连接成功，测试邮件已发送到a@b.com！", (string)site.Value(typeof(MessageCenter_MessageSetting), "EmailSendCheck", new { server = "127.0.0.1", add = "a@b.com", pwd = "p", smtpPort = port }));
-        Assert.Contains("RCPT TO:<a@b.com>", server.Result);
+        Assert.Contains("RCPT TO:<a@b.com>", await server);
         listener.Stop();
         Assert.StartsWith("邮件服务器连接失败！<br/>", (string)site.Value(typeof(MessageCenter_MessageSetting), "EmailSendCheck", new { server = "127.0.0.1", add = "a@b.com", pwd = "p", smtpPort = port }));
     }
