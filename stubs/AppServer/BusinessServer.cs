@@ -90,13 +90,7 @@ namespace AppServer
 
         public void Delete(List<ReplenishmentPriorityLevelDTO> dtos)
         {
-            DataStore.Update(DataStore.CurrentDsName, data =>
-            {
-                foreach (DataRow row in data.Tables["PriorityLevel"].Rows.Cast<DataRow>().Where(r => dtos.Any(d => r["ID"].Equals(d.ID))).ToList())
-                {
-                    row.Delete();
-                }
-            });
+            DataStore.Update(DataStore.CurrentDsName, data => DataStore.Delete(data.Tables["PriorityLevel"], r => dtos.Any(d => r["ID"].Equals(d.ID))));
         }
 
         public void Update(List<ReplenishmentPriorityLevelDTO> dtos)
@@ -133,12 +127,7 @@ namespace AppServer
 
         public string ClearRetailData(DateTime toDate)
         {
-            int count = DataStore.Update(DataStore.CurrentDsName, data =>
-            {
-                List<DataRow> rows = data.Tables["Retail"].Rows.Cast<DataRow>().Where(r => (DateTime)r["VoucherDate"] < toDate.Date.AddDays(1)).ToList();
-                rows.ForEach(r => r.Delete());
-                return rows.Count;
-            });
+            int count = DataStore.Update(DataStore.CurrentDsName, data => DataStore.Delete(data.Tables["Retail"], r => (DateTime)r["VoucherDate"] < toDate.Date.AddDays(1)));
             return string.Format("已清除{0}及以前的零售数据{1}条。", toDate.ToString("yyyy-MM-dd"), count);
         }
     }

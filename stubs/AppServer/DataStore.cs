@@ -207,6 +207,16 @@ namespace AppServer
             return int.TryParse(Convert.ToString(a), out x) && int.TryParse(Convert.ToString(b), out y) ? x == y : Convert.ToString(a) == Convert.ToString(b);
         }
 
+        /// <summary>
+        /// Deletes the matching rows; answers how many.
+        /// </summary>
+        internal static int Delete(DataTable table, Func<DataRow, bool> match)
+        {
+            List<DataRow> rows = table.Rows.Cast<DataRow>().Where(match).ToList();
+            rows.ForEach(row => row.Delete());
+            return rows.Count;
+        }
+
         internal static int NextId(DataTable table)
         {
             return table.Rows.Count == 0 ? 1 : table.AsEnumerable().Max(r => r.Field<int>("ID")) + 1;

@@ -45,10 +45,7 @@ namespace AppServer
 
         private static void Remove(DataSet data, Type settingsType)
         {
-            foreach (DataRow row in data.Tables["MessageSetting"].Rows.Cast<DataRow>().Where(r => Convert.ToString(r["Type"]) == settingsType.Name).ToList())
-            {
-                row.Delete();
-            }
+            DataStore.Delete(data.Tables["MessageSetting"], r => Convert.ToString(r["Type"]) == settingsType.Name);
         }
 
         /// <summary>

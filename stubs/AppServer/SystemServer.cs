@@ -95,10 +95,7 @@ namespace AppServer
 
         private static void RemoveMutex(DataSet data, Func<DataRow, bool> match)
         {
-            foreach (DataRow row in data.Tables["Mutex"].Rows.Cast<DataRow>().Where(match).ToList())
-            {
-                row.Delete();
-            }
+            DataStore.Delete(data.Tables["Mutex"], match);
         }
 
         public void Set(string key, object value, DataType type)
@@ -127,13 +124,7 @@ namespace AppServer
 
         internal void RemoveCache(string prefix)
         {
-            DataStore.Update(DataStore.SYSTEM, data =>
-            {
-                foreach (DataRow row in data.Tables["Cache"].Rows.Cast<DataRow>().Where(r => Convert.ToString(r["Key"]).StartsWith(prefix)).ToList())
-                {
-                    row.Delete();
-                }
-            });
+            DataStore.Update(DataStore.SYSTEM, data => DataStore.Delete(data.Tables["Cache"], r => Convert.ToString(r["Key"]).StartsWith(prefix)));
         }
 
         public void AddLog(BringType bringType, string module, string menuCode, string text, Status status, string objectCode, string objectName, string machineName = null)
