@@ -120,10 +120,12 @@ public class FrameworkTests
         Dictionary<string, object> info = PageStaticizeHelper.GetSearchStaticizeFileInfoWithoutUserId(name, 2, "Search", new List<string> { "K" }, false);
         Assert.Equal("Search_" + name + "_2_K", info["FileName"]);
         Assert.False((bool)info["IsExists"]);
-        File.WriteAllText(HttpContext.Current.Server.MapPath((string)info["FilePath"]), "<div/>");
+        string file = HttpContext.Current.Server.MapPath((string)info["FilePath"]);
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        File.WriteAllText(file, "<div/>");
         Assert.True((bool)PageStaticizeHelper.GetSearchStaticizeFileInfoWithoutUserId(name, 2, "Search", new List<string> { "K" }, false)["IsExists"]);
         Assert.False((bool)PageStaticizeHelper.GetSearchStaticizeFileInfoWithoutUserId(name, 2, "Search", new List<string> { "K" }, true)["IsExists"]);
-        File.Delete(HttpContext.Current.Server.MapPath((string)info["FilePath"]));
+        File.Delete(file);
     }
 
     [Fact]
