@@ -190,7 +190,7 @@ namespace AppServer
             HttpContext.Current.Session["UserInfo"] = userInfo;
         }
 
-        private static DataRow FindAccount(DataSet data, Func<DataRow, bool> match)
+        internal static DataRow FindAccount(DataSet data, Func<DataRow, bool> match)
         {
             return data.Tables["Account"].Rows.Cast<DataRow>().FirstOrDefault(r => r.RowState != DataRowState.Deleted && match(r));
         }
@@ -219,8 +219,7 @@ namespace AppServer
 
         public AccountInfoDTO GetAccountInfoByName(string dsName, string name)
         {
-            DataRow row = DataStore.Read(DataStore.SYSTEM).Tables["Option"].Rows.Cast<DataRow>()
-                .FirstOrDefault(r => Convert.ToString(r["DSName"]) == dsName && Convert.ToString(r["Name"]) == name);
+            DataRow row = FindOption(DataStore.Read(DataStore.SYSTEM), dsName, name);
             return new AccountInfoDTO { Name = name, Value = row == null ? null : Convert.ToString(row["Value"]) };
         }
 
@@ -232,12 +231,16 @@ namespace AppServer
             new SystemServer().RemoveCache("AccountInfo_" + dsName);
         }
 
+        private static DataRow FindOption(DataSet data, string dsName, string name)
+        {
+            return data.Tables["Option"].Rows.Cast<DataRow>().FirstOrDefault(r => Convert.ToString(r["DSName"]) == dsName && Convert.ToString(r["Name"]) == name);
+        }
+
         internal static void SetOption(string dsName, string name, string value)
         {
             DataStore.Update(DataStore.SYSTEM, data =>
             {
-                DataRow row = data.Tables["Option"].Rows.Cast<DataRow>()
-                    .FirstOrDefault(r => Convert.ToString(r["DSName"]) == dsName && Convert.ToString(r["Name"]) == name);
+                DataRow row = FindOption(data, dsName, name);
                 if (row == null)
                 {
                     data.Tables["Option"].Rows.Add(dsName, name, value);

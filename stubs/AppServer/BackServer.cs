@@ -34,7 +34,7 @@ namespace AppServer
         /// </summary>
         public List<string> BackupDatabaseWithImpersonation(string dsName, string backDownloadName, string backFileName)
         {
-            DataRow account = DataStore.Read(DataStore.SYSTEM).Tables["Account"].Rows.Cast<DataRow>().First(r => Convert.ToString(r["DSName"]) == dsName);
+            DataRow account = AccountServer.FindAccount(DataStore.Read(DataStore.SYSTEM), r => Convert.ToString(r["DSName"]) == dsName);
             BackupFileAdditionalInfo info = new BackupFileAdditionalInfo();
             info.AccountNum = Convert.ToString(account["Num"]);
             info.AccountName = Convert.ToString(account["Name"]);

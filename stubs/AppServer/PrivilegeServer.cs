@@ -56,7 +56,7 @@ namespace AppServer
         public UserInfo Login(string accNum, string userName, string password)
         {
             DataRow user = FindUser(r => Convert.ToString(r["Name"]) == userName && Convert.ToString(r["Password"]) == (password ?? string.Empty));
-            DataRow account = DataStore.Read(DataStore.SYSTEM).Tables["Account"].Rows.Cast<DataRow>().FirstOrDefault(r => DataStore.SameNum(r["Num"], accNum));
+            DataRow account = AccountServer.FindAccount(DataStore.Read(DataStore.SYSTEM), r => DataStore.SameNum(r["Num"], accNum));
             if (user == null || account == null)
             {
                 return null;
