@@ -29,7 +29,7 @@
 </script>
 <!DOCTYPE html>
 <html>
-<head><meta charset="utf-8" /><title>T+ 登录</title></head>
+<head><meta charset="utf-8" /><title>登录</title></head>
 <body>
     <form id="form1" runat="server">
         <p>账套：<asp:DropDownList ID="ddlAccount" runat="server" DataTextField="Key" DataValueField="Value" /></p>

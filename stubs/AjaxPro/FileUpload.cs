@@ -1,5 +1,5 @@
-// Stand-in for the file upload of the Ufida fork of AjaxPro.2: a page that implements IFileUpload
-// and receives posted files gets them in Upload while it is processed.
+// Stand-in for the file upload of the fork of AjaxPro.2 that this code calls: a page that
+// implements IFileUpload and receives posted files gets them in Upload while it is processed.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

@@ -57,7 +57,7 @@ namespace AppServer
             {
                 client.Credentials = new NetworkCredential(from, password);
                 client.Timeout = 10000;
-                client.Send(from, from, "T+ 邮件测试", "这是一封测试邮件。");
+                client.Send(from, from, "邮件测试", "这是一封测试邮件。");
             }
             return true;
         }

@@ -11,7 +11,7 @@ public class MessageCenterTests
 {
     private static object Sms(string channel, string userName, string password)
     {
-        return new { enterpriseId = "", userName = userName, password = password, phoneNumber = "13800000009", companyId = "畅捷", channelName = channel, accType = 0 };
+        return new { enterpriseId = "", userName = userName, password = password, phoneNumber = "13800000009", companyId = "company01", channelName = channel, accType = 0 };
     }
 
     [Fact]
@@ -19,13 +19,13 @@ public class MessageCenterTests
     {
         Site site = Site.SignIn("manager");
         System.Type page = typeof(MessageCenter_MessageSetting);
-        Assert.Equal("畅捷演示", (string)site.Value(page, "GetDefaultCompName"));
+        Assert.Equal("演示公司", (string)site.Value(page, "GetDefaultCompName"));
         Assert.Equal("短信账户或密码错误！", (string)site.Value(page, "SaveSms", Sms("lanmeria", "lmuser", "bad")));
-        Assert.Equal("畅捷演示", (string)site.Value(page, "GetDefaultCompName"));
+        Assert.Equal("演示公司", (string)site.Value(page, "GetDefaultCompName"));
         Assert.Equal(string.Empty, (string)site.Value(page, "SaveSms", Sms("lanmeria", "lmuser", "lmpass")));
         Assert.Equal(string.Empty, (string)site.Value(page, "GetDefaultCompName"));
         site.Value(page, "DeleteSMSSetting", new { enterpriseId = "", userName = "lmuser", password = "lmpass", phoneNumber = "", companyId = "", channelName = "lanmeria" });
-        Assert.Equal("畅捷演示", (string)site.Value(page, "GetDefaultCompName"));
+        Assert.Equal("演示公司", (string)site.Value(page, "GetDefaultCompName"));
     }
 
     [Theory]
@@ -94,7 +94,7 @@ public class MessageCenterTests
         object email = new { sendServer = "smtp.example", receiveServer = "", senderAddress = "a@b.com", senderPassword = "p", smtpPort = "25", sendEmailTosForOneorMore = true };
         Assert.Equal(string.Empty, (string)site.Value(page, "SaveEmail", email));
         Assert.Equal(string.Empty, (string)site.Value(page, "DeleteEmailSetting", email));
-        object host = new { isFixIP = true, isDynDomainName = false, domainName = "tplus.example" };
+        object host = new { isFixIP = true, isDynDomainName = false, domainName = "host.example" };
         Assert.Equal(string.Empty, (string)site.Value(page, "SaveHostAddr", host));
         Assert.Equal(string.Empty, (string)site.Value(page, "DeleteHostAddr", host));
         string log = File.ReadAllText(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "App_Data", "AppServer", "System.xml"));

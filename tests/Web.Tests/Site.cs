@@ -25,7 +25,7 @@ public class Site
     static Site()
     {
         string folder = AppDomain.CurrentDomain.BaseDirectory;
-        while (!File.Exists(Path.Combine(folder, "TPlus.sln")))
+        while (!File.Exists(Path.Combine(folder, "Web.sln")))
         {
             folder = Path.GetDirectoryName(folder.TrimEnd('/'));
         }

@@ -18,7 +18,7 @@ namespace Ufida.T.EAP.Aop.Server
     {
         public enum ProductLine
         {
-            TPlus,
+            Standard,
             OpenCloud
         }
     }
