@@ -4,7 +4,7 @@
 set -e
 root="$(cd "$(dirname "$0")" && pwd)"
 dotnet build "$root/stubs/AppServer/AppServer.csproj"
-mkdir -p "$root/.run" "$root/web/userfiles" "$root/web/Templates"
+mkdir -p "$root/.run" "$root/web/UserFiles" "$root/web/Templates"
 export MONO_IOMAP=all
 fastcgi-mono-server4 /applications=/:"$root/web/" /socket=tcp:127.0.0.1:9001 &
 fastcgi=$!

@@ -26,11 +26,12 @@ namespace AppServer
     public class AccountServer : IAccount, AccountInfo, IAccountService, IAccountOptionService, IMultiCompanyClass, ICSPService, IBuildInfo, IProductPolicy, ILanguageService
     {
         /// <summary>
-        /// The database server is this machine, so its data path is the local one.
+        /// The database server is this machine, so its data path is the local one; the backup
+        /// appends its file name to it.
         /// </summary>
         public string GetRemoteDBDataPath(string server)
         {
-            return DataStore.DataFolder(DataStore.Folder);
+            return DataStore.DataFolder(DataStore.Folder) + Path.DirectorySeparatorChar;
         }
 
         public string GetAccountDBPath(string accNum)
@@ -133,6 +134,7 @@ namespace AppServer
         /// </summary>
         public void CreateAccount(BackupFileAdditionalInfo info)
         {
+            CheckLicence(info.AccountNum);
             DataStore.Update(DataStore.SYSTEM, data =>
             {
                 if (FindAccount(data, r => DataStore.SameNum(r["Num"], info.AccountNum)) != null)
@@ -202,6 +204,18 @@ namespace AppServer
         public bool IsAccountExcessive(bool includeDisabled)
         {
             return true;
+        }
+
+        /// <summary>
+        /// Refuses to add the account accNum while the licensed number of accounts is used up; an
+        /// account that exists is not added.
+        /// </summary>
+        internal void CheckLicence(string accNum)
+        {
+            if (!CheckIfExistAccount(accNum) && IsAccountExcessive(false))
+            {
+                throw new InvalidOperationException("账套数已超出授权数，不能新建账套！");
+            }
         }
 
         public void AutoCreateBackupPlan(int accNum, string accName)

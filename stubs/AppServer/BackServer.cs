@@ -108,10 +108,12 @@ namespace AppServer
 
         /// <summary>
         /// Puts the backup's data file back as the database dsName. The backup is sourcePath,
-        /// with or without .zip, or backupName.
+        /// with or without .zip, or backupName. A database is named for its account,
+        /// UFTData&lt;num&gt;[_&lt;time&gt;]: one for a new account needs the licence.
         /// </summary>
         public void RestoreDatabaseForWebCreate(string dsName, string accountPath, string sourcePath, string backupName)
         {
+            new AccountServer().CheckLicence(dsName.Substring("UFTData".Length).Split('_')[0]);
             using (FileStream stream = File.OpenRead(new[] { sourcePath + ".zip", sourcePath, backupName }.First(File.Exists)))
             {
                 RestoreFrom(dsName, stream);
@@ -128,10 +130,15 @@ namespace AppServer
         /// </summary>
         public void RestoreDatabaseForCreate(string dsName, Stream backFile, string fileName, string accNum, string accName, bool isNew)
         {
-            BackupFileAdditionalInfo info = RestoreFrom(dsName, backFile);
             AccountServer accounts = new AccountServer();
+            bool create = isNew && !accounts.CheckIfExistAccount(accNum);
+            if (create)
+            {
+                accounts.CheckLicence(accNum);
+            }
+            BackupFileAdditionalInfo info = RestoreFrom(dsName, backFile);
             info.DsName = dsName;
-            if (isNew && !accounts.CheckIfExistAccount(accNum))
+            if (create)
             {
                 info.AccountNum = accNum;
                 info.AccountName = accName;

@@ -3,6 +3,8 @@ using System.IO;
 using System.IO.Compression;
 using System.Text;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 /// <summary>
@@ -30,6 +32,8 @@ public class PageTests
         Browser browser = new Browser();
         browser.Get("SM/BackUpRestore/AccBackTip.aspx");
         Assert.Contains("Login.aspx?ReturnUrl=%2fSM%2fBackUpRestore%2fAccBackTip.aspx", browser.LastUrl);
+        browser.Get("SM/BackUpRestore/RestoreChoose.aspx");
+        Assert.Contains("Login.aspx?ReturnUrl=%2fSM%2fBackUpRestore%2fRestoreChoose.aspx", browser.LastUrl);
     }
 
     [Fact]
@@ -72,14 +76,40 @@ public class PageTests
         Assert.Contains("TalertOnServer('账套恢复成功！'", fromServer);
     }
 
+    /// <summary>
+    /// With the database server remote, a backup lies where its record says, and an uploaded
+    /// backup restored as a new account stops at the licence.
+    /// </summary>
+    [Fact]
+    public void RemoteBackupIsFoundByItsRecordAndNewAccountStopsAtTheLicence()
+    {
+        Browser browser = Browser.SignIn("admin", "admin");
+        string system = Path.Combine(Site.WebFolder, "App_Data", "AppServer", "System.xml");
+        File.WriteAllText(system, File.ReadAllText(system).Replace("<Config Name=\"IsLocal\" Value=\"true\" />", "<Config Name=\"IsLocal\" Value=\"false\" />"));
+        try
+        {
+            JToken backup = JObject.Parse(Ajax(browser, "AccBackTip", "BackAccount", "{\"backPath\":\"\"}"))["value"];
+            Assert.Equal("001", (string)JObject.Parse(Ajax(browser, "RestoreChoose", "CheckAccount", JsonConvert.SerializeObject(new { backPath = backup[0], fileName = backup[1] })))["value"]);
+            string page = browser.Get("SM/BackUpRestore/RestoreChoose.aspx");
+            string asNew = browser.Post("SM/BackUpRestore/RestoreChoose.aspx", page, new Dictionary<string, string> { { "restoreTo", "RButtNew" }, { "TxtBoxCode", "087" }, { "TxtBoxName", "新账套" }, { "hiddenType", "LoaclFileType" } },
+                new Dictionary<string, byte[]> { { "localFileUpload|backup.zip", File.ReadAllBytes((string)backup[4]) } });
+            Assert.Contains("TalertOnServer('账套数已超出授权数，不能新建账套！'", asNew);
+            Assert.False((bool)JObject.Parse(Ajax(browser, "RestoreChoose", "CheckAccountNum", "{\"accountNum\":\"087\"}"))["value"]);
+        }
+        finally
+        {
+            File.WriteAllText(system, File.ReadAllText(system).Replace("<Config Name=\"IsLocal\" Value=\"false\" />", "<Config Name=\"IsLocal\" Value=\"true\" />"));
+        }
+    }
+
     [Fact]
     public void MessageSettingShowsSavedSettingsAndNeedsEditRight()
     {
         Browser browser = Browser.SignIn("manager");
-        Ajax(browser, "MessageCenter_MessageSetting", "SaveHostAddr", "{\"isFixIP\":false,\"isDynDomainName\":true,\"domainName\":\"tplus.example\"}");
+        Ajax(browser, "MessageCenter_MessageSetting", "SaveHostAddr", "{\"isFixIP\":false,\"isDynDomainName\":true,\"domainName\":\"host.example\"}");
         string page = browser.Get("SM/MessageCenter/MessageSetting.aspx");
-        Assert.Matches("value=\"tplus.example\" name=\"txtDomainName\"", page);
-        Assert.Contains("畅捷演示", page);
+        Assert.Matches("value=\"host.example\" name=\"txtDomainName\"", page);
+        Assert.Contains("演示公司", page);
         Assert.DoesNotMatch("name=\"btnSave\"[^>]*disabled", page);
         Assert.Matches("name=\"btnSave\"[^>]*disabled", Browser.SignIn("demo").Get("SM/MessageCenter/MessageSetting.aspx"));
     }

@@ -55,7 +55,7 @@ namespace Ufida.T.CodeBehind.ST.Common
             //截取选择文件全路径的文件名
             string fName = path.Substring((path.LastIndexOf("\\") + 1));
             //获取将要保存在服务器端的文件全路径
-            string serverSideExcelFullName = Server.MapPath("~/UserFiles/" + DateTime.Now.Ticks.ToString() + "_" + fName).ToLower();
+            string serverSideExcelFullName = Server.MapPath("~/UserFiles/" + (DateTime.Now.Ticks.ToString() + "_" + fName).ToLower());
             files[0].SaveAs(serverSideExcelFullName);
             //获取用户输入的分隔符信息
             string strDelimiter = formValues["txtDelimiter"];

@@ -1,5 +1,8 @@
+using System;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
+using Ufida.T.EAP.ErrorInfo;
+using Ufida.T.UIP.Base.ExceptionHandler;
 
 namespace Ufida.T.EAP.UIP.Base
 {
@@ -18,6 +21,21 @@ namespace Ufida.T.EAP.UIP.Base
                 link.Attributes["type"] = "text/css";
                 page.Header.Controls.Add(link);
             }
+        }
+
+        /// <summary>
+        /// A page's unhandled SessionException sends the browser to sign in and back; other
+        /// errors go on as they are.
+        /// </summary>
+        protected override void OnError(EventArgs e)
+        {
+            Exception error = Server.GetLastError();
+            if (error is SessionException)
+            {
+                Server.ClearError();
+                ExceptionHandlerFactory.GetExceptionHandler(error).Handle(this);
+            }
+            base.OnError(e);
         }
     }
 }
