@@ -62,6 +62,7 @@ public class PageTests
         string zip = Regex.Match(backup, "\"([^\"]+\\.zip)\"").Groups[1].Value;
         string page = browser.Get("SM/BackUpRestore/RestoreChoose.aspx");
         Assert.Contains("[002] 测试账套", page);
+        Assert.Single(Regex.Matches(page, "Account\\.zh-CN\\.js"));
         string row = Regex.Match(page, "value=\"(\\d+)\" /></td><td>\\d+</td><td>演示账套</td><td>" + Path.GetFileNameWithoutExtension(zip)).Groups[1].Value;
         Assert.NotEqual(string.Empty, row);
 
@@ -125,6 +126,33 @@ public class PageTests
         string excel = browser.Post("ST/Common/InvBarCodeImport.aspx", page, new Dictionary<string, string>(),
             new Dictionary<string, byte[]> { { "file|codes.xlsx", Workbook("<row><c t=\"inlineStr\"><is><t>0101</t></is></c><c t=\"inlineStr\"><is><t>B1</t></is></c></row>") } });
         Assert.Contains("toJSON([\"01012B1\"])", excel);
+    }
+
+    [Fact]
+    public void InventoryGridFilesHoldTheColumnSetsColumns()
+    {
+        JToken values = JObject.Parse(Ajax(Browser.SignIn("manager"), "Ufida.T.UA.InventoryRef", "GetDynamicValues", "{}"))["value"];
+        string file = Path.Combine(Site.WebFolder, ((string)values["GridHtmlStaticizeFile"]).TrimStart('/'));
+        Assert.Contains("<table id=\"TongGrid1\" class=\"TongGrid\"><thead><tr><th data-column=\"Code\">存货编码</th>", File.ReadAllText(file));
+        Assert.Contains("new TongGrid('TongGrid1', [\"Code\",\"Name\",\"Specification\"], false)", File.ReadAllText(Path.ChangeExtension(file, ".js")));
+    }
+
+    [Fact]
+    public void EditGridAndSearchPagesWriteTheirFiles()
+    {
+        Browser browser = Browser.SignIn("manager");
+        JToken grid = JObject.Parse(Ajax(browser, "Ufida.T.CodeBehind._PriorityLevel", "GetDynamicValues", "{}"))["value"];
+        Assert.Contains("<th data-column=\"StoreID\">被配送门店</th>", browser.Get(((string)grid["HtmlContent"]).TrimStart('/')));
+        Assert.Contains("new TongGrid('ReplenishmentPriorityLevelTable', [\"StoreID\",\"PriorityLevel\"], true)", browser.Get(((string)grid["JsContent"]).TrimStart('/')));
+        JToken search = JObject.Parse(Ajax(browser, "Ufida.T.CodeBehind.DR.Retail.Retail.RetailDataClear", "GetDynamicValues", "{}"))["value"];
+        Assert.Contains("<label for=\"retailf1_ClearDate\">清除截止日期</label> <input id=\"retailf1_ClearDate\" type=\"text\" style=\"width:160px\" />", browser.Get(((string)search["Gridjs"]).TrimStart('/')));
+        Assert.Contains("fields: [\"ClearDate\"]", browser.Get(((string)search["baseGridjs"]).TrimStart('/')));
+    }
+
+    [Fact]
+    public void ResourceScriptIsServedFromTheResources()
+    {
+        Assert.Contains("var Common = {\"CommonDelete\":\"删除\"};", new Browser().Get("js/ResourceJs/Common.zh-CN.js"));
     }
 
     private static string Ajax(Browser browser, string type, string method, string json)

@@ -25,14 +25,21 @@ namespace Ufida.T.EAP.Aop
         }
 
         /// <summary>
-        /// Adds the script ~/js/ResourceJs/&lt;name&gt;.&lt;culture&gt;.js of each name to the page.
+        /// Adds the script ~/js/ResourceJs/&lt;name&gt;.&lt;culture&gt;.js of each name to the page,
+        /// once: a name in page.Items["TjsResource_" + name] (as EapTipHandler marks what it adds)
+        /// is skipped.
         /// </summary>
         public static void RegisterJSResource(Page page, string[] names)
         {
             foreach (string name in names)
             {
+                if (page.Items["TjsResource_" + name] != null)
+                {
+                    continue;
+                }
                 string url = page.ResolveUrl("~/js/ResourceJs/" + name + "." + CultureInfo.CurrentCulture.Name + ".js?t=" + ClientConstants.GetTS());
                 page.ClientScript.RegisterClientScriptInclude(typeof(ResourceHelper), "TjsResource_" + name, url);
+                page.Items["TjsResource_" + name] = "1";
             }
         }
     }

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Inherits="Ufida.T.BAP.Web.PageStaticize.StaticizePage" %>
