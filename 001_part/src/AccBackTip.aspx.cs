@@ -62,17 +62,17 @@ public class AccBackTip : Ufida.T.EAP.DialogPageBase, System.Web.SessionState.IR
     /// <summary>
     /// 数据库文件夹名
     /// </summary>
-    private static string DBName;
+    private string DBName;
 
     /// <summary>
     /// 返回需要复制备份文件的目标路径
     /// </summary>
-    private static string BackPathReturn;
+    private string BackPathReturn;
 
     /// <summary>
     /// 返回需要复制备份文件的文件名
     /// </summary>
-    private static string BackFileName;
+    private string BackFileName;
 
     /// <summary>
     /// 数据库路径
@@ -244,6 +244,12 @@ public class AccBackTip : Ufida.T.EAP.DialogPageBase, System.Web.SessionState.IR
             throw new Ufida.T.EAP.ErrorInfo.SessionException();
         }
 
+        //如果不是客户经理或系统管理员，则无权限访问
+        if (!IsAccountManager() && !this.currentUserInfo.IsAdmin)
+        {
+            throw new Ufida.T.EAP.ErrorInfo.PermissionException("您没有权限访问此接口！");
+        }
+
         /// 账套编码  
         string AccountNum = this.currentUserInfo.AccountNum;
         /// 账套名称
@@ -309,6 +315,11 @@ public class AccBackTip : Ufida.T.EAP.DialogPageBase, System.Web.SessionState.IR
         if (this.currentUserInfo == null)
         {
             throw new Ufida.T.EAP.ErrorInfo.SessionException();
+        }
+        //如果不是客户经理或系统管理员，则无权限访问
+        if (!IsAccountManager() && !this.currentUserInfo.IsAdmin)
+        {
+            throw new Ufida.T.EAP.ErrorInfo.PermissionException("您没有权限访问此接口！");
         }
         string resultKey = Guid.NewGuid().ToString();//结果存在此键值，结果可放在redis等高速缓存
         try
@@ -534,6 +545,7 @@ public class AccBackTip : Ufida.T.EAP.DialogPageBase, System.Web.SessionState.IR
                     backPath = accountsvc.GetRemoteDBDataPath(dbServerName); //确认远程数据库路径
                 }
             }
+            backPath = backPath.EndsWith("\\") ? backPath : backPath + "\\";
 
             //年月日时分秒,固定14个字符
             string datetime = System.DateTime.Now.ToString("yyyyMMddHHmmss");

@@ -266,6 +266,7 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
 
     protected override void OnLoadComplete(EventArgs e)
     {
+        base.OnLoadComplete(e);
         AjaxPro.Utility.RegisterTypeForAjax(typeof(DialogPageBase));
 
         UserInfo userInfo = CurrentUser;
@@ -279,7 +280,7 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
                 jellyfish.Append("RestoreChoose.ClearMutexAsClose(");
                 jellyfish.Append("'" + MenuCode + "'");
                 jellyfish.Append(",");
-                jellyfish.Append("'" + RequestUrl + "'");
+                jellyfish.Append("'" + HttpUtility.JavaScriptStringEncode(RequestUrl) + "'");
                 jellyfish.Append(");");
                 jellyfish.Append("}");
                 jellyfish.Append("</script>");
@@ -468,12 +469,13 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
                 try
                 {
                     FileInfo backFileInfo = new FileInfo(tempPath);
-                    Stream backFileStream = new FileStream(tempPath, FileMode.Open, FileAccess.Read, FileShare.Read);
-                    UIPLogManager.Log("开始恢复帐套：BackService.RestoreDatabaseForCreate");
-                    BeforeRestoreDBForCloudApp(dsname);
-                    BackService.RestoreDatabaseForCreate(dsname, backFileStream, backFileInfo.Name, accountNum, accName, true);
-                    backFileStream.Flush();
-                    backFileStream.Close();
+                    using (Stream backFileStream = new FileStream(tempPath, FileMode.Open, FileAccess.Read, FileShare.Read))
+                    {
+                        UIPLogManager.Log("开始恢复帐套：BackService.RestoreDatabaseForCreate");
+                        BeforeRestoreDBForCloudApp(dsname);
+                        BackService.RestoreDatabaseForCreate(dsname, backFileStream, backFileInfo.Name, accountNum, accName, true);
+                        backFileStream.Flush();
+                    }
                     AccountServer.UpdateAccount(info.AccountNum, info);
                     BackService.AfterRestoreDatabaseForCreate(info);
                     AccountServer.UpdateAccountStatus(info.DsName, info.VersionNum);
@@ -583,25 +585,25 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
         {
             bool signResoreSuccess = ResoreByBackPath(tempdsname, accountNum, accountName, fileName, backPath, ref tempdsname);
             string strMsg = string.Empty;
-            var limitStr = SetUserRule(tempdsname) ?? String.Empty;
-            AddMultiCompanyClass(tempdsname);
-
-            ICSPService cpsService = (ICSPService)ServiceFactory.getService();
-            if (!string.IsNullOrEmpty(tempdsname) && cpsService.CheckAccountHasOrg(tempdsname))
-            {
-                strMsg = restorationSuccessCsp + limitStr;
-            }
-            else
-            {
-                strMsg = restorationSuccess + limitStr;
-            }
             if (signResoreSuccess)
             {
+                var limitStr = SetUserRule(tempdsname) ?? String.Empty;
+                AddMultiCompanyClass(tempdsname);
+
+                ICSPService cpsService = (ICSPService)ServiceFactory.getService();
+                if (!string.IsNullOrEmpty(tempdsname) && cpsService.CheckAccountHasOrg(tempdsname))
+                {
+                    strMsg = restorationSuccessCsp + limitStr;
+                }
+                else
+                {
+                    strMsg = restorationSuccess + limitStr;
+                }
                 if (!CurrentUser.IsAdmin)
                 {
                     this.Label4.Text = "<script language='javascript'>"
                         + "HideProcessBar('" + accountNum.Replace("'", @"\'") + "');"
-                        + "TalertOnServer('" + restorationSuccess + "',5);"
+                        + "TalertOnServer('" + strMsg + "',5);"
                         + "closeTalert=function(){RestoreChoose.UnRegisterPage();window.parent.location.replace('../../login.html');}"
                         + "</script>";
                 }
@@ -609,7 +611,7 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
                 {
                     this.Label4.Text = "<script language='javascript'>"
                         + "HideProcessBar('" + accountNum.Replace("'", @"\'") + "');"
-                        + "TalertOnServer('" + restorationSuccess + "',5);"
+                        + "TalertOnServer('" + strMsg + "',5);"
                         + "clickok=function(){ CloseWin(true); }"
                         + "</script>";
                 }
@@ -1133,6 +1135,7 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
                             }
                             catch (System.Data.SqlClient.SqlException)
                             {
+                                File.Delete(tempPath);
                                 this.Label4.Text = "<script language='javascript'>" + "HideProcessBar('" + accountName.Replace("'", @"\'") + "');" + "TalertOnServer('" + "恢复失败，数据库版本不兼容，请检查SQL SERVER数据库版本！" + "',5);" + "</script>";
                                 return;
                             }
@@ -1143,6 +1146,7 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
                                 {
                                     AccountServer.DeleteAccountDB(dsname);
                                 }
+                                File.Delete(tempPath);
                                 this.Label4.Text = "<script language='javascript'>"
                                                  + "HideProcessBar('" + accountName.Replace("'", @"\'") + "');"
                                                  + "TalertOnServer('" + ResourceHelper.GetResourceValue("Account", platformEx.ErrorCode) + "',5);"
@@ -1161,6 +1165,7 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
                                 {
                                     errMessage = string.Format("账套号{0}已经存在，请换个账套号。", info.AccountNum);
                                 }
+                                File.Delete(tempPath);
                                 this.Label4.Text = "<script language='javascript'>"
                                     + "HideProcessBar('" + accountName.Replace("'", @"\'") + "');"
                                     + "TalertOnServer('" + errMessage.Replace("\r\n", "").Replace(" ", "").Replace(@"\", @"\\").Replace("'", @"\'") + "',5);"
@@ -1213,7 +1218,7 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
                         {
                             this.Label4.Text = "<script language='javascript'>"
                                 + "HideProcessBar('" + accountName.Replace("'", @"\'") + "');"
-                                + "TalertOnServer('" + restorationSuccess + "',5);"
+                                + "TalertOnServer('" + strMsg + "',5);"
                                 + "closeTalert=function(){RestoreChoose.UnRegisterPage();window.parent.location.replace('../../login.html');}"
                                 + "</script>";
                         }
@@ -1221,7 +1226,7 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
                         {
                             this.Label4.Text = "<script language='javascript'>"
                                 + "HideProcessBar('" + accountName.Replace("'", @"\'") + "');"
-                                + "TalertOnServer('" + restorationSuccess + "',5);"
+                                + "TalertOnServer('" + strMsg + "',5);"
                                 + "clickok=function(){ CloseWin(true); }"
                                 + "</script>";
                         }
@@ -1337,12 +1342,13 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
                         string dsname = accManager.GetNewDsName(restoreAccountNum);
                         info.DsName = dsname;
                         accInfo = info;
-                        Stream backFileStream = new FileStream(tempPath, FileMode.Open, FileAccess.Read, FileShare.Read);
-                        UIPLogManager.Log("开始恢复帐套：BackService.RestoreDatabaseForCreate");
-                        BeforeRestoreDBForCloudApp(dsname);
-                        BackService.RestoreDatabaseForCreate(dsname, backFileStream, tempFileName, restoreAccountNum, restoreAccountName, RButtNew.Checked);
-                        backFileStream.Flush();
-                        backFileStream.Close();
+                        using (Stream backFileStream = new FileStream(tempPath, FileMode.Open, FileAccess.Read, FileShare.Read))
+                        {
+                            UIPLogManager.Log("开始恢复帐套：BackService.RestoreDatabaseForCreate");
+                            BeforeRestoreDBForCloudApp(dsname);
+                            BackService.RestoreDatabaseForCreate(dsname, backFileStream, tempFileName, restoreAccountNum, restoreAccountName, RButtNew.Checked);
+                            backFileStream.Flush();
+                        }
                         BackService.AfterRestoreDatabaseForCreate(info);
                         AccountServer.UpdateAccountStatus(info.DsName, info.VersionNum);
                         File.Delete(tempPath);
@@ -1378,7 +1384,7 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
                     {
                         this.Label4.Text = "<script language='javascript'>"
                             + "HideProcessBar('" + accountName.Replace("'", @"\'") + "');"
-                            + "TalertOnServer('" + restorationSuccess + "',5);"
+                            + "TalertOnServer('" + strMsg + "',5);"
                             + "closeTalert=function(){RestoreChoose.UnRegisterPage();window.parent.location.replace('../../Login.html');}"
                             + "</script>";
                     }
@@ -1386,7 +1392,7 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
                     {
                         this.Label4.Text = "<script language='javascript'>"
                             + "HideProcessBar('" + accountName.Replace("'", @"\'") + "');"
-                            + "TalertOnServer('" + restorationSuccess + "',5);"
+                            + "TalertOnServer('" + strMsg + "',5);"
                             + "clickok=function(){ CloseWin(true); }"
                             + "</script>";
                     }
@@ -1439,12 +1445,13 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
             }
             else
             {
-                Stream backFile = new FileStream(tempPath, FileMode.Open, FileAccess.Read, FileShare.Read);
-                UIPLogManager.Log("开始恢复帐套：BackService.RestoreDatabaseForCreate");
-                BeforeRestoreDBForCloudApp(dataBaseRelated);
-                BackService.RestoreDatabaseForCreate(dataBaseRelated, backFile, backName, info.AccountNum, info.AccountName, isNew);
-                backFile.Flush();
-                backFile.Close();
+                using (Stream backFile = new FileStream(tempPath, FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    UIPLogManager.Log("开始恢复帐套：BackService.RestoreDatabaseForCreate");
+                    BeforeRestoreDBForCloudApp(dataBaseRelated);
+                    BackService.RestoreDatabaseForCreate(dataBaseRelated, backFile, backName, info.AccountNum, info.AccountName, isNew);
+                    backFile.Flush();
+                }
                 BackService.AfterRestoreDatabaseForCreate(info);
                 AccountServer.UpdateAccountStatus(dataBaseRelated, info.VersionNum);
 
@@ -1469,7 +1476,7 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
             {
                 this.Label4.Text = "<script language='javascript'>"
                     + "HideProcessBar('" + info.AccountName + "');"
-                    + "TalertOnServer('" + restorationSuccess + "',5);"
+                    + "TalertOnServer('" + strMsg + "',5);"
                     + "closeTalert=function(){RestoreChoose.UnRegisterPage();window.parent.location.replace('../../login.html');}"
                     + "</script>";
             }
@@ -1477,7 +1484,7 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
             {
                 this.Label4.Text = "<script language='javascript'>"
                     + "HideProcessBar('" + info.AccountName + "');"
-                    + "TalertOnServer('" + restorationSuccess + "',5);"
+                    + "TalertOnServer('" + strMsg + "',5);"
                     + "clickok=function(){ CloseWin(true); }"
                     + "</script>";
             }
@@ -1486,6 +1493,15 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
         {
             UIPLogManager.Log(ex.Message);
             UIPLogManager.Log(ex.StackTrace);
+            try
+            {
+                File.Delete(Convert.ToString(Session["tempPath"]));
+            }
+            catch (Exception er)
+            {
+                UIPLogManager.Log(er.Message);
+            }
+            this.Label4.Text = "<script language='javascript'>HideProcessBar();" + "TalertOnServer('" + ex.Message.Replace("\r\n", "").Replace(" ", "").Replace(@"\", @"\\").Replace("'", @"\'") + "',5);" + "</script>";
             ClearSession();
             return;
         }
@@ -1522,7 +1538,7 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
                 }
                 if (Directory.Exists(tempFile))
                 {
-                    Directory.Delete(tempFile);
+                    Directory.Delete(tempFile, true);
                 }
             }
             catch (Exception er)
@@ -1547,7 +1563,7 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
                 }
                 if (Directory.Exists(tempFile))
                 {
-                    Directory.Delete(tempFile);
+                    Directory.Delete(tempFile, true);
                 }
             }
             catch (Exception exp)
@@ -1585,7 +1601,7 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
                 }
                 if (Directory.Exists(tempFile))
                 {
-                    Directory.Delete(tempFile);
+                    Directory.Delete(tempFile, true);
                 }
             }
             catch (Exception er)
@@ -1632,7 +1648,7 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
                             }
                             if (Directory.Exists(tempFile))
                             {
-                                Directory.Delete(tempFile);
+                                Directory.Delete(tempFile, true);
                             }
                         }
                         catch (Exception er)
@@ -1868,6 +1884,10 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
     [AjaxPro.AjaxMethod]
     public bool DeleteBackUp(string backPath, string accountName, string backName)
     {
+        if (CurrentUser.IsAccountAdmin == false && CurrentUser.IsAdmin == false)
+        {
+            throw new PermissionException("您没有权限访问此接口！");
+        }
         try
         {
             BackService.DeleteBackup(backPath, accountName, backName);

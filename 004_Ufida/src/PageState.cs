@@ -5,13 +5,13 @@ using System.Web.UI.WebControls;
 public class PageState
 {
     /// <summary>
-    /// Static fields are shared by every request and user in the application domain.
+    /// Each page keeps its own state; no request or user shares it.
     /// </summary>
-    public static bool _isView = true;
-    public static bool _isCheck;
-    public static bool _withData = false;
-    public static string _customName = null;
-    public static string _bizPerson = null;
+    public bool _isView = true;
+    public bool _isCheck;
+    public bool _withData = false;
+    public string _customName = null;
+    public string _bizPerson = null;
 
     public PageState()
     {
@@ -22,7 +22,7 @@ public class PageState
     /// <summary>
     /// 是否为浏览状态
     /// </summary>
-	public static bool IsView
+	public bool IsView
     {
         get { return _isView; }
         set { _isView = value; }

@@ -151,6 +151,23 @@ public class MessageCenter_MessageSetting : BasePage, System.Web.SessionState.IR
         }
 
     }
+
+    /// <summary>
+    /// 没有消息中心设置的编辑权限 SYS2530 时，不能保存或删除设置
+    /// </summary>
+    private void CheckEditAuth()
+    {
+        UserInfo user = Session["UserInfo"] as UserInfo;
+        if (user == null)
+        {
+            throw new Ufida.T.EAP.ErrorInfo.SessionException();
+        }
+        IOperationAuthService rmcsv = ServiceFactory.getService() as IOperationAuthService;
+        if (!rmcsv.IsHasAuth(user.UserID, "SYS2530", "Edit"))
+        {
+            throw new PermissionException("您没有权限访问此接口！");
+        }
+    }
     protected void Page_Load(object sender, EventArgs e)
     {
         try
@@ -366,6 +383,7 @@ public class MessageCenter_MessageSetting : BasePage, System.Web.SessionState.IR
         string msg = string.Empty;
         try
         {
+            CheckEditAuth();
             SMSettings smsset = GetSmsSetting(enterpriseId, userName, password, phoneNumber, companyId, channelName, accType);
             string result = messageCenterService.TestSmsAcc(smsset);
             if (smsset.ChannelName == "lanmeria")
@@ -468,6 +486,9 @@ public class MessageCenter_MessageSetting : BasePage, System.Web.SessionState.IR
             case null:
                 resultTip = Resources.MessageCenter.msgcenter0264;//"请输入正确的TALUS平台底下的手机、密码等账户信息!";
                 break;
+            default:
+                resultTip = Resources.MessageCenter.msgcenter0250;//"短信账户验证失败，请检查账户信息！";
+                break;
         }
 
         return resultTip;
@@ -492,6 +513,7 @@ public class MessageCenter_MessageSetting : BasePage, System.Web.SessionState.IR
         string msg = string.Empty;
         try
         {
+            CheckEditAuth();
             SMSettings smssetting = messageCenterService.GetSettings(typeof(SMSettings)) as SMSettings;
             if (smssetting != null)
             {
@@ -521,6 +543,7 @@ public class MessageCenter_MessageSetting : BasePage, System.Web.SessionState.IR
         string msg = string.Empty;
         try
         {
+            CheckEditAuth();
             EmailSettings settings = new EmailSettings();
             settings.Name = "Email";
             settings.StmpAddress = sendServer.Trim();
@@ -556,6 +579,7 @@ public class MessageCenter_MessageSetting : BasePage, System.Web.SessionState.IR
         string msg = string.Empty;
         try
         {
+            CheckEditAuth();
             EmailSettings settings = new EmailSettings();
             settings.Name = "Email";
             settings.StmpAddress = sendServer.Trim();
@@ -619,6 +643,7 @@ public class MessageCenter_MessageSetting : BasePage, System.Web.SessionState.IR
         string msg = string.Empty;
         try
         {
+            CheckEditAuth();
            HostAddressSetting hostAddrInfo = GetHostAddrInfo(isFixIP,isDynDomainName,domainName);
            messageCenterService.SaveSettings(hostAddrInfo);//保存连通主机地址信息
 
@@ -641,6 +666,7 @@ public class MessageCenter_MessageSetting : BasePage, System.Web.SessionState.IR
         string msg = string.Empty;
         try
         {
+            CheckEditAuth();
             HostAddressSetting hostAddrInfo = GetHostAddrInfo(isFixIP, isDynDomainName, domainName);
             messageCenterService.DeleteSettings(hostAddrInfo);//删除连通主机地址信息
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Newtonsoft.Json.Linq;
 using Ufida.T.EAP;
@@ -41,6 +42,20 @@ public class BackupRestoreTests
         Assert.True(File.Exists((string)result[4]), result.ToString());
     }
 
+    /// <summary>
+    /// Only managers and admins back up, into the folder chosen, with or without its separator.
+    /// </summary>
+    [Fact]
+    public void BackupNeedsManagerAndLandsInTheChosenFolder()
+    {
+        string folder = NewFolder();
+        Site demo = Site.SignIn("demo");
+        Assert.Equal("您没有权限访问此接口！", (string)demo.Ajax(typeof(AccBackTip), "BackAccount", new { backPath = folder })["error"]["Message"]);
+        Assert.Equal("您没有权限访问此接口！", (string)demo.Ajax(typeof(AccBackTip), "BackAccountAsync", new { backPath = folder })["error"]["Message"]);
+        JArray result = (JArray)Site.SignIn("manager").Value(typeof(AccBackTip), "BackAccount", new { backPath = folder.TrimEnd('/') });
+        Assert.Equal(new[] { (string)result[1] + ".zip" }, Directory.GetFiles(folder).Select(Path.GetFileName));
+    }
+
     [Fact]
     public void CheckPathNamesAMissingFolder()
     {
@@ -65,6 +80,8 @@ public class BackupRestoreTests
         Site site = Site.SignIn("manager");
         string folder = NewFolder();
         JArray result = (JArray)site.Value(typeof(AccBackTip), "BackAccount", new { backPath = folder });
+        Assert.NotNull(Site.SignIn("demo").Ajax(typeof(RestoreChoose), "DeleteBackUp", new { backPath = (string)result[0], accountName = "演示账套", backName = (string)result[1] })["error"]);
+        Assert.True(File.Exists((string)result[4]));
         Assert.True((bool)site.Value(typeof(RestoreChoose), "DeleteBackUp", new { backPath = (string)result[0], accountName = "演示账套", backName = (string)result[1] }));
         Assert.False(File.Exists((string)result[4]));
         Assert.False((bool)site.Value(typeof(RestoreChoose), "DeleteBackUp", new { backPath = (string)result[0], accountName = "演示账套", backName = (string)result[1] }));

@@ -31,9 +31,12 @@ public class BusinessTests
     public void InventoryRefListsOnlyTheItemFoundByCode()
     {
         Site site = Site.SignIn("manager");
+        Assert.Equal(JTokenType.Null, site.Value(typeof(InventoryRef), "GetData", new { whereOql = "1=1" }).Type);
         Assert.Equal(3, (int)site.Value(typeof(PSLocationOfInventory), "FindInventoryDtoByCode", new { txtInvCode = "O'Neil-01" })["ID"]);
         Assert.Equal(JTokenType.Null, site.Value(typeof(PSLocationOfInventory), "FindInventoryDtoByCode", new { txtInvCode = "none" }).Type);
         JArray rows = (JArray)site.Value(typeof(InventoryRef), "GetData", new { whereOql = "1=1" })["DataTable"];
+        Assert.Equal("O'Neil-01", (string)rows.Single()["Code"]);
+        rows = (JArray)site.Value(typeof(InventoryRef), "GetData", new { whereOql = "Code='0101' or Name='奥尼尔球鞋'" })["DataTable"];
         Assert.Equal("O'Neil-01", (string)rows.Single()["Code"]);
         Assert.Equal("manager", (string)site.Value(typeof(PSLocationOfInventory), "GetDynamicValues")["UserName"]);
     }

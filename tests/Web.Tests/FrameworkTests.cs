@@ -70,6 +70,20 @@ public class FrameworkTests
     }
 
     [Fact]
+    public void DialogPageRaisesLoadCompleteAndQuotesItsUrlInTheUnloadScript()
+    {
+        StringWriter output = Site.SignIn("manager").Request("SM/BackUpRestore/AccBackTip.aspx", "from=O'Neil");
+        DialogPageBase page = new DialogPageBase { MenuCode = "SYS0103", RequestUrl = HttpContext.Current.Request.RawUrl, AppRelativeVirtualPath = "~/SM/BackUpRestore/AccBackTip.aspx" };
+        bool loadComplete = false;
+        page.LoadComplete += delegate { loadComplete = true; };
+        HttpContext.Current.Handler = page;
+        page.ProcessRequest(HttpContext.Current);
+        HttpContext.Current.Response.Flush();
+        Assert.True(loadComplete);
+        Assert.Contains("DialogPageBase.ClearMutexAsClose('SYS0103','/SM/BackUpRestore/AccBackTip.aspx?from=O\\u0027Neil')", output.ToString());
+    }
+
+    [Fact]
     public void UIPLogLineReachesTheLogFile()
     {
         string line = "UIP " + Guid.NewGuid();

@@ -46,6 +46,7 @@ public class PageTests
         Assert.Contains("/js/ResourceJs/Account.zh-CN.js", page);
         Assert.Contains("DialogPageBase.ClearMutexAsClose('SYS0103'", page);
         Assert.Contains("您没有权限访问此接口", Browser.SignIn("demo").Get("SM/BackUpRestore/AccBackTip.aspx"));
+        Assert.Contains("RestoreChoose.ClearMutexAsClose('SYS0104','/SM/BackUpRestore/RestoreChoose.aspx?from=O\\u0027Neil')", Browser.SignIn("manager").Get("SM/BackUpRestore/RestoreChoose.aspx?from=O'Neil"));
     }
 
     /// <summary>
@@ -68,8 +69,11 @@ public class PageTests
 
         string restored = browser.Post("SM/BackUpRestore/RestoreChoose.aspx", page, new Dictionary<string, string> { { "RestorePlanGrid", row }, { "restoreTo", "rdoCoverAccount" }, { "ddlAccount", "001" }, { "hiddenType", "BackupRecordType" } });
         Assert.Contains("TalertOnServer('账套恢复成功！'", Regex.Match(restored, "Label4\">.*").Value);
+        string system = Path.Combine(Site.WebFolder, "App_Data", "AppServer", "System.xml");
+        int unnamed = Regex.Matches(File.ReadAllText(system), "DSName=\"\"").Count;
         string asNew = browser.Post("SM/BackUpRestore/RestoreChoose.aspx", page, new Dictionary<string, string> { { "RestorePlanGrid", row }, { "restoreTo", "RButtNew" }, { "TxtBoxCode", "009" }, { "TxtBoxName", "新账套" }, { "hiddenType", "BackupRecordType" } });
         Assert.Contains("TalertOnServer('账套数已超出授权数，不能新建账套！'", asNew);
+        Assert.Equal(unnamed, Regex.Matches(File.ReadAllText(system), "DSName=\"\"").Count);
         string uploaded = browser.Post("SM/BackUpRestore/RestoreChoose.aspx", page, new Dictionary<string, string> { { "restoreTo", "rdoCoverAccount" }, { "ddlAccount", "002" }, { "hiddenType", "LoaclFileType" } },
             new Dictionary<string, byte[]> { { "localFileUpload|backup.zip", File.ReadAllBytes(zip) } });
         Assert.Contains("TalertOnServer('账套恢复成功！'", uploaded);
@@ -103,6 +107,32 @@ public class PageTests
         }
     }
 
+    /// <summary>
+    /// An uploaded backup of an existing account, restored as new once the user confirms; a
+    /// damaged one fails with its reason and its uploaded copy is deleted.
+    /// </summary>
+    [Fact]
+    public void ConfirmedRestoreOfDamagedBackupShowsWhyAndDeletesTheUpload()
+    {
+        Browser browser = Browser.SignIn("admin", "admin");
+        string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + "/";
+        Directory.CreateDirectory(folder);
+        string zip = (string)JObject.Parse(Ajax(browser, "AccBackTip", "BackAccount", "{\"backPath\":\"" + folder + "\"}"))["value"][4];
+        using (ZipArchive archive = ZipFile.Open(zip, ZipArchiveMode.Update))
+        {
+            archive.GetEntry("UFTData001.xml").Delete();
+        }
+        string page = browser.Get("SM/BackUpRestore/RestoreChoose.aspx");
+        string asked = browser.Post("SM/BackUpRestore/RestoreChoose.aspx", page, new Dictionary<string, string> { { "restoreTo", "RButtNew" }, { "hiddenType", "LoaclFileType" } },
+            new Dictionary<string, byte[]> { { "localFileUpload|damaged.zip", File.ReadAllBytes(zip) } });
+        Assert.Contains("TalertOnServer('账套已存在，是否覆盖？'", asked);
+        string restored = browser.Post("SM/BackUpRestore/RestoreChoose.aspx?UpLoadFileName=001", asked, new Dictionary<string, string> { { "restoreTo", "RButtNew" }, { "hiddenType", "LoaclFileType" } });
+        string shown = Regex.Match(restored, "Label4\">.*").Value;
+        Assert.Contains("TalertOnServer(", shown);
+        Assert.DoesNotContain("账套已存在", shown);
+        Assert.Empty(Directory.GetFiles(Path.Combine(Site.WebFolder, "App_Data"), "damaged*.zip", SearchOption.AllDirectories));
+    }
+
     [Fact]
     public void MessageSettingShowsSavedSettingsAndNeedsEditRight()
     {
@@ -112,7 +142,9 @@ public class PageTests
         Assert.Matches("value=\"host.example\" name=\"txtDomainName\"", page);
         Assert.Contains("演示公司", page);
         Assert.DoesNotMatch("name=\"btnSave\"[^>]*disabled", page);
-        Assert.Matches("name=\"btnSave\"[^>]*disabled", Browser.SignIn("demo").Get("SM/MessageCenter/MessageSetting.aspx"));
+        Browser demo = Browser.SignIn("demo");
+        Assert.Matches("name=\"btnSave\"[^>]*disabled", demo.Get("SM/MessageCenter/MessageSetting.aspx"));
+        Assert.Equal("您没有权限访问此接口！", (string)JObject.Parse(Ajax(demo, "MessageCenter_MessageSetting", "SaveHostAddr", "{\"isFixIP\":true,\"isDynDomainName\":false,\"domainName\":\"\"}"))["value"]);
     }
 
     [Fact]
@@ -123,6 +155,9 @@ public class PageTests
         string text = browser.Post("ST/Common/InvBarCodeImport.aspx", page, new Dictionary<string, string> { { "txtDelimiter", "|" } },
             new Dictionary<string, byte[]> { { "file|codes.txt", Encoding.GetEncoding("gb2312").GetBytes("0101|条码1\r\n0102|B2|3\r\n") } });
         Assert.Contains("toJSON([\"01012条码1\",\"0102##32B2\"])", text);
+        string fullPath = browser.Post("ST/Common/InvBarCodeImport.aspx", page, new Dictionary<string, string> { { "txtDelimiter", "|" } },
+            new Dictionary<string, byte[]> { { "file|/home/user/codes.txt", Encoding.GetEncoding("gb2312").GetBytes("0101|B1\r\n") } });
+        Assert.Contains("toJSON([\"01012B1\"])", fullPath);
         string excel = browser.Post("ST/Common/InvBarCodeImport.aspx", page, new Dictionary<string, string>(),
             new Dictionary<string, byte[]> { { "file|codes.xlsx", Workbook("<row><c t=\"inlineStr\"><is><t>0101</t></is></c><c t=\"inlineStr\"><is><t>B1</t></is></c></row>") } });
         Assert.Contains("toJSON([\"01012B1\"])", excel);

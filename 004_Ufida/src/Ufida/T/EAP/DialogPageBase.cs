@@ -48,6 +48,7 @@ namespace Ufida.T.EAP
 
         protected override void OnLoadComplete(EventArgs e)
         {
+            base.OnLoadComplete(e);
             // Runs after load so the script uses the final MenuCode and RequestUrl; values set
             // later are not written.
             AjaxPro.Utility.RegisterTypeForAjax(typeof(DialogPageBase));
@@ -60,7 +61,7 @@ namespace Ufida.T.EAP
             sb.Append("DialogPageBase.ClearMutexAsClose(");
             sb.Append("'" + MenuCode + "'");
             sb.Append(",");
-            sb.Append("'" + RequestUrl + "'");
+            sb.Append("'" + HttpUtility.JavaScriptStringEncode(RequestUrl) + "'");
             sb.Append(")");
             sb.Append("}");
             sb.Append("}");

@@ -75,11 +75,11 @@ namespace Ufida.T.UA
         public UFTable GetData(string whereOql)
         {
             UserInfo userInfo = (UserInfo)Session["UserInfo"];
-            if (userInfo != null)
+            if (userInfo != null && Session["BarCode_InventoryList" + userInfo.UserName] != null)
             {
                 IInventoryService service = ServiceFactory.getService() as IInventoryService;
                 string session = Session["BarCode_InventoryList" + userInfo.UserName].ToString();
-                whereOql = whereOql + " and InventoryDTO.id in(" + session + ")";
+                whereOql = "(" + whereOql + ") and InventoryDTO.id in(" + session + ")";
                 UFTable table = service.FindTable(whereOql);
                 return table;
             }

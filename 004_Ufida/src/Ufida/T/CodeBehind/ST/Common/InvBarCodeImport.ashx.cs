@@ -53,7 +53,14 @@ namespace Ufida.T.CodeBehind.ST.Common
         {
             string path = files[0].Name;
             //截取选择文件全路径的文件名
-            string fName = path.Substring((path.LastIndexOf("\\") + 1));
+            string fName = path.Substring((path.LastIndexOfAny(new char[] { '\\', '/' }) + 1));
+            //只导入文本文件和Excel文件
+            string extension = Path.GetExtension(fName).ToLower();
+            if (extension != ".txt" && extension != ".xls" && extension != ".xlsx")
+            {
+                HandleException(new Exception("只能导入txt或Excel文件！"));
+                return;
+            }
             //获取将要保存在服务器端的文件全路径
             string serverSideExcelFullName = Server.MapPath("~/UserFiles/" + (DateTime.Now.Ticks.ToString() + "_" + fName).ToLower());
             files[0].SaveAs(serverSideExcelFullName);
@@ -164,6 +171,8 @@ namespace Ufida.T.CodeBehind.ST.Common
             FileStream fs = new FileStream(serverSideExcelFullName, FileMode.Open);
             StreamReader sr = new StreamReader(fs, System.Text.Encoding.GetEncoding("gb2312"));
             string stream = sr.ReadToEnd();
+            sr.Close();
+            fs.Close();
             string[] rowValues = new string[] { "\r\n" };
             string[] strLineArr = stream.Split(rowValues, StringSplitOptions.RemoveEmptyEntries);
 
@@ -218,8 +227,6 @@ namespace Ufida.T.CodeBehind.ST.Common
             }
             #endregion
             #endregion
-        sr.Close();
-        fs.Close();
             if(obj.Count>0)
             {
                 return obj;
