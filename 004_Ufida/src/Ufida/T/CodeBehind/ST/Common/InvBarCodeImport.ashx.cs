@@ -191,7 +191,7 @@ namespace Ufida.T.CodeBehind.ST.Common
                 if (first != last)
                 {
                     hasIndex = true;
-                    sindex = strLineArr[i].Substring(last + 1);
+                    sindex = strLineArr[i].Substring(last + delimiter.Length);
                     strLineArr[i] = strLineArr[i].Substring(0, last);
                 }
                 else
