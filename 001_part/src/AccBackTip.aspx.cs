@@ -217,7 +217,7 @@ public class AccBackTip : Ufida.T.EAP.DialogPageBase, System.Web.SessionState.IR
             {
                 return false;
             }
-            IUserService service = ServiceFactory.getService<IUserService>() as IUserService;
+            IUserService service = ServiceFactory.getService<IUserService>();
             Ufida.T.EAP.Privilege.UserDTO user = service.GetCurrentUser();
             return service.IsAccountManager(user.ID.ToString());
         }
@@ -290,7 +290,7 @@ public class AccBackTip : Ufida.T.EAP.DialogPageBase, System.Web.SessionState.IR
             string backDownloadPath = appendMsg[0] + appendMsg[2] + ".zip";
             ICacheService IBackCache = ServiceFactory.getService() as ICacheService;
             //Set backDownloadPath guid 4表账套备份
-            IBackCache.Set(guid, backDownloadPath, (Ufida.T.EAP.Cache.Interface.DataType)4);
+            IBackCache.Set(guid, backDownloadPath, DataType.AccountBackup);
         }
         int index = 0;
         for (int i = 4; i < appendMsg.Length; i++)
@@ -395,7 +395,7 @@ public class AccBackTip : Ufida.T.EAP.DialogPageBase, System.Web.SessionState.IR
                 //backDownloadPath  备份的完整路径
                 string backDownloadPath = appendMsg[0] + appendMsg[2] + ".zip";
                 //Set backDownloadPath guid 4表账套备份
-                IBackCache.Set(guid, backDownloadPath, (Ufida.T.EAP.Cache.Interface.DataType)4);
+                IBackCache.Set(guid, backDownloadPath, DataType.AccountBackup);
             }
             int index = 0;
             for (int i = 4; i < appendMsg.Length; i++)
@@ -404,11 +404,11 @@ public class AccBackTip : Ufida.T.EAP.DialogPageBase, System.Web.SessionState.IR
                 index++;
             }
             string msg = string.Join("|", appendMsg);
-            IBackCache.Set(resultKey, msg, (Ufida.T.EAP.Cache.Interface.DataType)4);
+            IBackCache.Set(resultKey, msg, DataType.AccountBackup);
         }
         catch (Exception ex)
         {
-            IBackCache.Set(resultKey, "备份异常：" + ex.Message, (Ufida.T.EAP.Cache.Interface.DataType)4);
+            IBackCache.Set(resultKey, "备份异常：" + ex.Message, DataType.AccountBackup);
             log.Error("账套内异步备份异常。Msg：" + ex.Message, ex);
 
         }
@@ -426,7 +426,7 @@ public class AccBackTip : Ufida.T.EAP.DialogPageBase, System.Web.SessionState.IR
             string[] result = null;
 
             ICacheService IBackCache = ServiceFactory.getService() as ICacheService;
-            var r = IBackCache.Get(resultKey, (Ufida.T.EAP.Cache.Interface.DataType)4);
+            var r = IBackCache.Get(resultKey, DataType.AccountBackup);
             if (r != null && !string.IsNullOrWhiteSpace(r.ToString()))
             {
                 result = r.ToString().Split('|');
@@ -578,7 +578,7 @@ public class AccBackTip : Ufida.T.EAP.DialogPageBase, System.Web.SessionState.IR
             BackPathReturn = backPath;          //返回需要复制备份文件的目标路径
             BackFileName = backFileName;        //返回需要复制备份文件的目标文件名
 
-            oprtLog.AddLog(default(BringType), "SYS", "SYS0103", ResourceHelper.GetResourceValue("Account", "Account1334"), Status.FINE, "", ""); //备份账套               
+            oprtLog.AddLog(BringType.User, "SYS", "SYS0103", ResourceHelper.GetResourceValue("Account", "Account1334"), Status.FINE, "", ""); //备份账套               
 
         }
         catch (Ufida.T.EAP.ErrorInfo.PlatformException pex)
@@ -595,11 +595,11 @@ public class AccBackTip : Ufida.T.EAP.DialogPageBase, System.Web.SessionState.IR
                 throw new Exception(msg);
             }
 
-            string FailMsg = ex.Message.ToString();
+            string FailMsg = ex.Message;
             FailMsg = (FailMsg.Length > 24) ? FailMsg.Substring(0, 24) : FailMsg;
 
             //备份账套失败
-            oprtLog.AddLog(default(BringType), "SYS", "SYS0103", FailMsg, Status.ERROR, "", "");
+            oprtLog.AddLog(BringType.User, "SYS", "SYS0103", FailMsg, Status.ERROR, "", "");
 
             throw ex;  //其他异常直接抛出
         }
