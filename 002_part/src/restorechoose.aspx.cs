@@ -274,17 +274,17 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
         {
             if (!userInfo.IsAdmin)
             {
-                StringBuilder jellyfish = new StringBuilder();
-                jellyfish.Append("<script>");
-                jellyfish.Append("window.onbeforeunload = function() {");
-                jellyfish.Append("RestoreChoose.ClearMutexAsClose(");
-                jellyfish.Append("'" + MenuCode + "'");
-                jellyfish.Append(",");
-                jellyfish.Append("'" + HttpUtility.JavaScriptStringEncode(RequestUrl) + "'");
-                jellyfish.Append(");");
-                jellyfish.Append("}");
-                jellyfish.Append("</script>");
-                this.Page.Response.Write(jellyfish.ToString());
+                StringBuilder script = new StringBuilder();
+                script.Append("<script>");
+                script.Append("window.onbeforeunload = function() {");
+                script.Append("RestoreChoose.ClearMutexAsClose(");
+                script.Append("'" + MenuCode + "'");
+                script.Append(",");
+                script.Append("'" + HttpUtility.JavaScriptStringEncode(RequestUrl) + "'");
+                script.Append(");");
+                script.Append("}");
+                script.Append("</script>");
+                this.Page.Response.Write(script.ToString());
             }
 
             if (!string.IsNullOrEmpty(userInfo.TenantId))
@@ -717,7 +717,7 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
                 catch (Exception e)
                 {
                     // 此种失败情况 需要删除账套DB
-                    UIPLogManager.Log("RestoreDataBase:" + e.Message.ToString());
+                    UIPLogManager.Log("RestoreDataBase:" + e.Message);
                     if (info.AccountId + string.Empty != String.Empty && dsName + string.Empty != String.Empty)
                     {
                         AccountServer.DeleteAccountDB(dsName);
@@ -763,7 +763,7 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
         }
         catch (Exception err)
         {
-            UIPLogManager.Log("RestoreDataBase:" + err.Message.ToString());
+            UIPLogManager.Log("RestoreDataBase:" + err.Message);
             throw err;
         }
         finally
@@ -1962,8 +1962,7 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
         try
         {
             IMutex impl = (IMutex)ServiceFactory.getService();
-            var url = curMutexUrl;
-            impl.LogoutFunction(url, accNum, mnuCode);
+            impl.LogoutFunction(curMutexUrl, accNum, mnuCode);
         }
         catch
         {
@@ -1995,8 +1994,7 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
                 impl.CheckUserFunction(accNum);
 
             }
-            var url1 = curMutexUrl;
-            impl.RegisterFunction(url1, accNum, functionTag);
+            impl.RegisterFunction(curMutexUrl, accNum, functionTag);
         }
         catch (MutexException ex)
         {
@@ -2026,8 +2024,7 @@ public class RestoreChoose : BasePage, System.Web.SessionState.IRequiresSessionS
                 UIPLogManager.Log(er.Message);
                 UIPLogManager.Log(er.StackTrace);
             }
-            var url1 = curMutexUrl;
-            impl.LogoutFunction(url1, accNum, functionTag);
+            impl.LogoutFunction(curMutexUrl, accNum, functionTag);
         }
     }
 
