@@ -179,7 +179,7 @@ namespace Ufida.T.CodeBehind.ST.Common
             #region 循环取得条码等数据
 
             //存的都是一维数组
-            String[] field2 = null;
+            String[] fields = null;
             bool hasIndex = false;
             string sindex = null;
             string[] dataArray = new[] { delimiter };
@@ -199,29 +199,29 @@ namespace Ufida.T.CodeBehind.ST.Common
                     hasIndex = false;
                 }
 
-                field2 = strLineArr[i].Split(dataArray, StringSplitOptions.None);
+                fields = strLineArr[i].Split(dataArray, StringSplitOptions.None);
 
                 try
                 {
                     //获取条码值
-                    if (field2[0] != null&&field2[1] != null)
+                    if (fields[0] != null&&fields[1] != null)
                     {
                         if (hasIndex)
                         {
-                            obj.Add(field2[0].Trim()+"##"+sindex.Trim() + UserID + field2[1].Trim());
+                            obj.Add(fields[0].Trim()+"##"+sindex.Trim() + UserID + fields[1].Trim());
                         }
                         else
                         {
-                            obj.Add(field2[0].Trim() + UserID + field2[1].Trim());
+                            obj.Add(fields[0].Trim() + UserID + fields[1].Trim());
                         }
                     }
                 }
                 catch (Exception)
                 {
                     //未得到条码，但是得到行号
-                    if (field2[0] != null)
+                    if (fields[0] != null)
                     {
-                        obj.Add(field2[0].Trim() + UserID);
+                        obj.Add(fields[0].Trim() + UserID);
                     }
                 }
             }
