@@ -22,7 +22,7 @@ namespace Resources
     {
       get
       {
-        if (object.ReferenceEquals((object) Cloud.resourceMan, (object) null))
+        if (object.ReferenceEquals(Cloud.resourceMan, null))
         {
           ResourceManager resourceManager = new ResourceManager("Resources.Cloud", typeof (Cloud).Assembly);
           Cloud.resourceMan = resourceManager;

@@ -22,7 +22,7 @@ namespace Resources
     {
       get
       {
-        if (object.ReferenceEquals((object) MessageCenter.resourceMan, (object) null))
+        if (object.ReferenceEquals(MessageCenter.resourceMan, null))
         {
           ResourceManager resourceManager = new ResourceManager("Resources.MessageCenter", typeof (MessageCenter).Assembly);
           MessageCenter.resourceMan = resourceManager;
